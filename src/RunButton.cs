@@ -1,0 +1,65 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class RunButton : MonoBehaviour
+{
+
+    [SerializeField] private GameObject message;
+
+    public spawn spawnScript;
+    public bool running = false;
+
+    [SerializeField] UnityEngine.UI.Text scoreDisplay;
+    [SerializeField] GameObject pauseDisplay;
+
+    [SerializeField] float timeBeforeReset;
+
+    private spawnRouter spwnrtr;
+
+    public void setSpawnedObject(GameObject x)
+    {
+        spawnScript = x.GetComponent<spawn>();
+        spwnrtr = x.GetComponent<spawnRouter>();
+    }
+
+    /// <summary>
+    /// Ignored while a run is in progress. The result is read after timeBeforeReset seconds.
+    /// </summary>
+    public void activate()
+    {
+        if (!running)
+        {
+            message.GetComponent<UnityEngine.UI.Text>().text = "Calculating.";
+            running = true;
+            message.SetActive(true);
+            message.GetComponent<AnimateText>().startAnimation();
+
+            // setSpawnedObject must have been called first, or spawnScript and spwnrtr are null.
+            spawnScript.activate();
+
+            spwnrtr.canMove = false;
+            Invoke("reset", timeBeforeReset);
+        }
+        
+    }
+
+    void reset()
+    {
+        message.SetActive(false);
+        message.GetComponent<AnimateText>().stopAnimation();
+        running = false;
+
+        // Coverage is a fraction scaled to a percent, for example 0.4237 becomes "42.3700".
+        float percentage = TileHouseScript.building.coverageMap.GetCoverage();
+        percentage *= 100;
+        string setPer = percentage.ToString("F4");
+
+        pauseDisplay.SetActive(true);
+
+        scoreDisplay.text = "Score is " + setPer + "";
+
+        spwnrtr.canMove = true;
+
+
+    }
+}
