@@ -17,11 +17,15 @@ public class House
 
     public void Destroy(Wall wall)
     {
-        
+        wall.PrepForDestroy();
+        walls.Remove(wall);
     }
 
     public void Destroy(Pillar pillar)
     {
-
+        foreach (Wall wall in pillar.walls)
+            walls.Remove(wall);
+        pillar.PrepForDestroy();
+        pillars.Remove(pillar);
     }
 }

@@ -77,8 +77,8 @@ public class LevelHandler : MonoBehaviour
 
 
     /// <summary>
-    /// The index is into the directory listing, so it depends on that file order, not on the
-    /// numbers in the file names.
+    /// The index is into the level files sorted by name, so it follows the names as text, not the
+    /// numbers in them.
     /// </summary>
     public void setCurLevel(int i)
     {

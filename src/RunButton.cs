@@ -49,9 +49,8 @@ public class RunButton : MonoBehaviour
         message.GetComponent<AnimateText>().stopAnimation();
         running = false;
 
-        // Coverage is a fraction scaled to a percent, for example 0.4237 becomes "42.3700".
+        // Coverage is already a percentage, for example 42.37 becomes "42.3700".
         float percentage = TileHouseScript.building.coverageMap.GetCoverage();
-        percentage *= 100;
         string setPer = percentage.ToString("F4");
 
         pauseDisplay.SetActive(true);

@@ -17,12 +17,14 @@ public static class SaveLoadScript
     }
 
     /// <summary>
-    /// Returns full file paths, in whatever order the file system lists them.
+    /// Returns full file paths, sorted by name.
     /// </summary>
     public static string[] GetLevelNames()
     {
         SetUpFolders();
-        return Directory.GetFiles(levelsFilepath);
+        string[] names = Directory.GetFiles(levelsFilepath);
+        System.Array.Sort(names);
+        return names;
     }
 
     public static void SetUpFolders()
