@@ -1,0 +1,58 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the example does, on a fresh data folder, and drives it by script lines.</summary>
+static class Host
+{
+    /// <summary>Returns the levels folder.</summary>
+    public static string Start()
+    {
+        UseNewDataFolder();
+        Scenes.Start();
+        return SaveLoadScript.levelsFilepath;
+    }
+
+    public static void UseNewDataFolder()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
+        SaveLoadScript.Setup();
+    }
+
+    /// <summary>Runs the lines and returns what the game printed.</summary>
+    public static string Run(params string[] lines)
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            foreach (string line in lines)
+                Script.Do(line);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    /// <summary>Screen pixels of a world point (camera size 10 on 1080 rows: 54 pixels a unit).</summary>
+    public static string At(float x, float y) => string.Format(CultureInfo.InvariantCulture, "{0} {1}", 960 + x * 54, 540 + y * 54);
+
+    /// <summary>Screen pixels of the centre of a wall tile of the 60×16 grid.</summary>
+    public static string AtTile(int i, int j) => At((i - 29.5f) / 2, (j - 7.5f) / 2);
+
+    public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+    public static int Count(string name) => Engine.scene.Count(g => g.name == name && g.IsLive);
+
+    public static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+}
