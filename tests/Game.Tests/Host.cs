@@ -26,15 +26,16 @@ static class Host
     }
 
     /// <summary>Runs the lines and returns what the game printed.</summary>
-    public static string Run(params string[] lines)
+    public static string Run(params string[] lines) => Capture(() => Array.ForEach(lines, Script.Do));
+
+    public static string Capture(Action action)
     {
         TextWriter console = Console.Out;
         var output = new StringWriter();
         Console.SetOut(output);
         try
         {
-            foreach (string line in lines)
-                Script.Do(line);
+            action();
         }
         finally
         {
