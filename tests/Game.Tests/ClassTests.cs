@@ -72,7 +72,7 @@ public class ClassTests
     public void MalformedLevelFilesAreLoggedAndShortOrMissingOnesThrow()
     {
         Tilemap map = NewTilemap();
-        string path = Path.GetTempFileName();
+        string path = Path.Combine(Host.UseNewDataFolder(), "malformed.txt");
         File.WriteAllText(path, "3\r\n2\r\n1,x,2\r\n3,0,4\r\n" + string.Concat(Enumerable.Repeat("1,", 24)));
         Building building = null;
         string log = Host.Capture(() => building = new Building(path, map, tile, false));

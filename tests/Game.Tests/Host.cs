@@ -19,10 +19,16 @@ static class Host
         return SaveLoadScript.levelsFilepath;
     }
 
-    public static void UseNewDataFolder()
+    /// <summary>An empty data folder beside the tests; returns its path.</summary>
+    public static string UseNewDataFolder()
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
+        string data = Path.Combine(AppContext.BaseDirectory, "data");
+        if (Directory.Exists(data))
+            Directory.Delete(data, true);
+        Directory.CreateDirectory(data);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
         SaveLoadScript.Setup();
+        return data;
     }
 
     /// <summary>Runs the lines and returns what the game printed.</summary>
