@@ -128,7 +128,7 @@ public static class Scenes
     }
 
     /// <summary>Sets serialized fields, as the scene file does.</summary>
-    static void Set(object target, params (string field, object value)[] fields)
+    public static void Set(object target, params (string field, object value)[] fields)
     {
         foreach (var (field, value) in fields)
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);

@@ -150,14 +150,12 @@ public class ClassTests
         Engine.RegisterScene("spec", () =>
         {
             GameObject cell = Engine.MakePrefab(new GameObject("cell", typeof(SpriteRenderer), typeof(ScoredNotTile)));
-            Host.Set(cell.GetComponent<ScoredNotTile>(), "sprite", cell.GetComponent<SpriteRenderer>());
+            Scenes.Set(cell.GetComponent<ScoredNotTile>(), ("sprite", cell.GetComponent<SpriteRenderer>()));
             var go = new GameObject("spec", typeof(Tilemap), typeof(ScoredTileHandler), typeof(TileRect), typeof(TileGroup));
             map = go.GetComponent<Tilemap>();
-            Host.Set(go.GetComponent<TileRect>(), "upperRight", new Vector2Int(1, 0));
-            Host.Set(go.GetComponent<TileGroup>(), "minWiFi", 15f);
-            Host.Set(go.GetComponent<TileGroup>(), "subGroups", new TileComposite[] { go.GetComponent<TileRect>() });
-            Host.Set(go.GetComponent<ScoredTileHandler>(), "minScore", 100f);
-            Host.Set(go.GetComponent<ScoredTileHandler>(), "tiles", go.GetComponent<TileGroup>());
+            Scenes.Set(go.GetComponent<TileRect>(), ("upperRight", new Vector2Int(1, 0)));
+            Scenes.Set(go.GetComponent<TileGroup>(), ("minWiFi", 15f), ("subGroups", new TileComposite[] { go.GetComponent<TileRect>() }));
+            Scenes.Set(go.GetComponent<ScoredTileHandler>(), ("minScore", 100f), ("tiles", go.GetComponent<TileGroup>()));
             map.SetTile(new Vector3Int(0, 0, 0), new ScoredTile { gameObject = cell });
             map.SetTile(new Vector3Int(1, 0, 0), new ScoredTile { gameObject = cell });
         });

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -59,7 +58,4 @@ static class Host
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
     public static int Count(string name) => Engine.scene.Count(g => g.name == name && g.IsLive);
-
-    public static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 }
