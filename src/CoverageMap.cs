@@ -52,9 +52,8 @@ public class CoverageMap
         float mouseX = mousePos.x;
         float mouseY = mousePos.y;
 
-        // Truncation toward zero makes cells around the centre line twice as wide as the rest.
-        int touchSpotX = (int)(mouseX * scale) + width / 2;
-        int touchSpotY = (int)(mouseY * scale) + height / 2;
+        int touchSpotX = Mathf.FloorToInt(mouseX * scale) + width / 2;
+        int touchSpotY = Mathf.FloorToInt(mouseY * scale) + height / 2;
 
         if (touchSpotX < 0 || touchSpotX >= width || touchSpotY < 0 || touchSpotY >= height)
             return;
@@ -76,16 +75,16 @@ public class CoverageMap
         float mouseX = mousePos.x;
         float mouseY = mousePos.y;
 
-        int touchSpotX = (int)(mouseX * scale) + width / 2;
-        int touchSpotY = (int)(mouseY * scale) + height / 2;
+        int touchSpotX = Mathf.FloorToInt(mouseX * scale) + width / 2;
+        int touchSpotY = Mathf.FloorToInt(mouseY * scale) + height / 2;
 
         mousePos = Camera.main.ScreenToWorldPoint(mousePos2);
 
         mouseX = mousePos.x;
         mouseY = mousePos.y;
 
-        int touchSpotXMax = (int)(mouseX * scale) + width / 2;
-        int touchSpotYMax = (int)(mouseY * scale) + height / 2;
+        int touchSpotXMax = Mathf.FloorToInt(mouseX * scale) + width / 2;
+        int touchSpotYMax = Mathf.FloorToInt(mouseY * scale) + height / 2;
 
         // Both corners are clamped into the grid, so a drag that ends off-map still fills up to
         // the edge.

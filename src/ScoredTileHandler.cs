@@ -47,9 +47,9 @@ public class ScoredTileHandler : MonoBehaviour
         }
 
         
-        // minScore is compared against the sum, not the average that is shown. With no tiles, the
-        // division gives NaN.
-        if (percentCovered < minScore)
+        // minScore is compared against the average that is shown. With no tiles, the division
+        // gives NaN, which counts as below it.
+        if (!(percentCovered / scoreTiles.Count >= minScore))
             return "All specifications met but with only " + percentCovered / scoreTiles.Count + "% coverage";
         
         return "Level successfully completed with " + percentCovered / scoreTiles.Count + "% coverage";

@@ -22,6 +22,13 @@ public class TileGroup : TileComposite
         }
     }
 
+    public override HashSet<Vector2Int> getCoordinates()
+    {
+        // An outer group may ask before this group's own Start has run, so the set is built first.
+        Start();
+        return tileCoordinates;
+    }
+
     public override bool validateCoverage()
     {
         foreach (TileComposite c in subGroups)

@@ -33,7 +33,10 @@ public class WiFiParticle : MonoBehaviour
         coll = GetComponent<Collider2D>();
         rend = GetComponent<SpriteRenderer>();
 
-        Reset();
+        // A pool dot is reset by SpawnNew, which then gives it its strength before this first
+        // Start; resetting again would put a split copy back to full strength.
+        if (particlePool == null)
+            Reset();
     }
 
     public void Reset() 

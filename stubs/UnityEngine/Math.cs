@@ -87,5 +87,6 @@ namespace UnityEngine
         public static float Cos(float f) => MathF.Cos(f);
         public static int Max(int a, int b) => Math.Max(a, b);
         public static int Min(int a, int b) => Math.Min(a, b);
+        public static int FloorToInt(float f) => (int)MathF.Floor(f);
     }
 }

@@ -132,13 +132,13 @@ public class ClassTests
             return coverage.roomIndex;
         }
         char[,] zone = Drag(Screen(-1.1f, -1.1f), Screen(1.1f, 0.6f));
-        Assert.Equal(9 * 7, zone.Cast<char>().Count(z => z == 1));
-        Assert.Equal((char)1, zone[56, 12]);
+        Assert.Equal(10 * 8, zone.Cast<char>().Count(z => z == 1));
+        Assert.Equal((char)1, zone[55, 11]);
         Assert.Equal((char)1, zone[64, 18]);
         Assert.Equal(zone, Drag(Screen(1.1f, 0.6f), Screen(-1.1f, -1.1f)));
         Assert.Equal(zone, Drag(Screen(-1.1f, 0.6f), Screen(1.1f, -1.1f)));
         Assert.Equal(zone, Drag(Screen(1.1f, -1.1f), Screen(-1.1f, 0.6f)));
-        Assert.Equal(57 * 13, Drag(Screen(-1.1f, -1.1f), new Vector3(0, 0, 0)).Cast<char>().Count(z => z == 1));
+        Assert.Equal(56 * 12, Drag(Screen(-1.1f, -1.1f), new Vector3(0, 0, 0)).Cast<char>().Count(z => z == 1));
     }
 
     [Fact]
@@ -151,11 +151,14 @@ public class ClassTests
         {
             GameObject cell = Engine.MakePrefab(new GameObject("cell", typeof(SpriteRenderer), typeof(ScoredNotTile)));
             Scenes.Set(cell.GetComponent<ScoredNotTile>(), ("sprite", cell.GetComponent<SpriteRenderer>()));
+            // The outer group starts first, before the inner group it holds.
+            TileGroup outer = new GameObject("outer", typeof(TileGroup)).GetComponent<TileGroup>();
             var go = new GameObject("spec", typeof(Tilemap), typeof(ScoredTileHandler), typeof(TileRect), typeof(TileGroup));
+            Scenes.Set(outer, ("subGroups", new TileComposite[] { go.GetComponent<TileGroup>() }));
             map = go.GetComponent<Tilemap>();
             Scenes.Set(go.GetComponent<TileRect>(), ("upperRight", new Vector2Int(1, 0)));
             Scenes.Set(go.GetComponent<TileGroup>(), ("minWiFi", 15f), ("subGroups", new TileComposite[] { go.GetComponent<TileRect>() }));
-            Scenes.Set(go.GetComponent<ScoredTileHandler>(), ("minScore", 100f), ("tiles", go.GetComponent<TileGroup>()));
+            Scenes.Set(go.GetComponent<ScoredTileHandler>(), ("minScore", 50f), ("tiles", outer));
             map.SetTile(new Vector3Int(0, 0, 0), new ScoredTile { gameObject = cell });
             map.SetTile(new Vector3Int(1, 0, 0), new ScoredTile { gameObject = cell });
         });
@@ -172,8 +175,8 @@ public class ClassTests
         first.receiveSignal(20);
         Assert.Equal(30, first.wifiStrength);
         Assert.Equal("Level failed due to failure to follow specifications", handler.showResults());
-        second.receiveSignal(10);
-        Assert.Equal("All specifications met but with only 20% coverage", handler.showResults());
+        second.receiveSignal(40);
+        Assert.Equal("All specifications met but with only 35% coverage", handler.showResults());
         second.receiveSignal(90);
         Assert.Equal("Level successfully completed with 60% coverage", handler.showResults());
     }
@@ -207,7 +210,7 @@ public class ClassTests
     [Fact]
     public void EmptyParticlePoolGivesNothingUntilAParticleComesBack()
     {
-        Engine.Reset();
+        TileHouseScript.building = new Building(4, 4, NewTilemap(), tile, false);
         GameObject prefab = Engine.MakePrefab(new GameObject("particle", typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(WiFiParticle)));
         var pool = new GameObject("pool").AddComponent<WifiParticlePool>();
         (pool.particlePrefab, pool.numberPrespawn) = (prefab, 2);
@@ -217,6 +220,8 @@ public class ClassTests
         GameObject second = pool.SpawnNew(0.5f);
         Assert.Null(pool.SpawnNew());
         Assert.Equal(0.5f, second.GetComponent<WiFiParticle>().strength);
+        Engine.Step();
+        Assert.Equal(0.5f - 0.02f / 5, second.GetComponent<WiFiParticle>().strength, 4);
         pool.DestroyParticle(first, first.GetComponent<WiFiParticle>());
         Assert.False(first.activeSelf);
         Assert.Same(first, pool.SpawnNew());

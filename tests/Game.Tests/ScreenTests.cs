@@ -91,7 +91,7 @@ public class ScreenTests
             "key BackQuote", "down 0 " + Host.At(-4.1f, -0.9f), "move " + Host.At(-2.9f, 0.1f), "up 0");
         Assert.Equal("Deleting Scoring Zones", Host.Find<Text>("editorText").text);
         char[,] zones = building.coverageMap.roomIndex;
-        Assert.Equal(14 * 13 - 6 * 4, zones.Cast<char>().Count(z => z == 1));
+        Assert.Equal(14 * 14 - 6 * 5, zones.Cast<char>().Count(z => z == 1));
         Assert.Equal((char)1, zones[40, 8]);
         Assert.Equal((char)0, zones[44, 13]);
 
