@@ -105,31 +105,22 @@ public class WiFiParticle : MonoBehaviour
             MovementDirection = Vector3.Reflect(MovementDirection, normal);
         }
         if (box.gameObject.tag == "Regular") {
-            // 1.) Make a new copy
-            // 2.) Make sure theres no collision
-            // 3.) Move the new copy to its place
-            // 4.) Change the strengths
-            // 5.) Reflect the current one
             inCollision = true;
 
             // The halved strength stays with this dot and is also given to the copy, so both carry
             // half.
             strength /= 2;
 
-            // 1.)
             GameObject nextWifiParticle = particlePool.SpawnNew(strength);
             if (nextWifiParticle != null) {
-                // 5.)
                 WiFiParticle wFP = nextWifiParticle.GetComponent<WiFiParticle>();
                 
                 // The copy leaves along the reflected direction while this dot keeps its own
                 // heading.
                 wFP.SetInitialVel(Vector3.Reflect(MovementDirection, normal));
 
-                // 3.)
                 wFP.SetInitialPos(transform.position); 
 
-                // 4.)
                 wFP.SetInitialStrength(strength); 
             } else {
                 // The pool is empty, so no copy is made, yet this dot keeps the halved strength.
