@@ -242,7 +242,7 @@ public class Building
             for (int j = 0; j < height; j++)
             {
                 if (Random.value < 0.25f)
-                    buildingTiles[i, j] = (TILETYPE)Random.Range((int)1, (int)5);
+                    buildingTiles[i, j] = (TILETYPE)Random.Range((int)TILETYPE.Pillar, (int)TILETYPE.Window);
                 else
                     buildingTiles[i, j] = TILETYPE.None;
             }

@@ -434,13 +434,13 @@ public class TileHouseScript : MonoBehaviour
                     switch (building.buildingTiles[i, j])
                     {
                         case Building.TILETYPE.Reflective:
-                            tile = tiles[3];
+                            tile = tiles[(int)Building.TILETYPE.Reflective];
                             break;
                         case Building.TILETYPE.Absorptive:
-                            tile = tiles[4];
+                            tile = tiles[(int)Building.TILETYPE.Absorptive];
                             break;
                         case Building.TILETYPE.Regular:
-                            tile = tiles[2];
+                            tile = tiles[(int)Building.TILETYPE.Regular];
                             break;
                         case Building.TILETYPE.Pillar:
                             tile = tiles[(int)Building.TILETYPE.Pillar];
