@@ -55,7 +55,7 @@ public class RunButton : MonoBehaviour
 
         pauseDisplay.SetActive(true);
 
-        scoreDisplay.text = "Score is " + setPer + "";
+        scoreDisplay.text = "Score is " + setPer;
 
         spwnrtr.canMove = true;
 

@@ -355,7 +355,7 @@ public class TileHouseScript : MonoBehaviour
                         }
 
                         leftBoundX = i;
-                        leftBoundY = j; ;
+                        leftBoundY = j;
 
                         rightBoundX = i + 1;
                         rightBoundY = j + searchMaxY + 1;
@@ -375,7 +375,7 @@ public class TileHouseScript : MonoBehaviour
                         }
 
                         leftBoundX = i;
-                        leftBoundY = j; ;
+                        leftBoundY = j;
 
                         rightBoundX = i + searchMaxX + 1;
                         rightBoundY = j + 1;

@@ -63,7 +63,7 @@ public class spawn : MonoBehaviour
                 // Shifts each wave by a fraction of the particle spacing. With 8 iterations and
                 // 720 balls, wave k is offset k/8 * 0.5 degrees, which fills the gaps between
                 // earlier waves.
-                float initialAngle = ((float)(numIterations - iterationCount) / (float)numIterations) * 360f / ballNumber;
+                float initialAngle = ((float)(numIterations - iterationCount) / numIterations) * 360f / ballNumber;
                 SpawnEverything(initialAngle);
                 
             }
