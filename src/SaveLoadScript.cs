@@ -70,13 +70,10 @@ public static class SaveLoadScript
     /// </summary>
     public static bool LoadLevel(string filepath, out string levelData)
     {
-        string system = "";
-
         StreamReader reader = new StreamReader(filepath);
-        system = reader.ReadToEnd();
+        levelData = reader.ReadToEnd();
         reader.Close();
 
-        levelData = system;
         return true;
 
     }

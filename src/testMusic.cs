@@ -30,12 +30,11 @@ public class testMusic : MonoBehaviour
         // the range 0 to 1.
         if (GameObject.Find("runButton") != null)
         {
-            GameObject runbt = GameObject.Find("runButton");
-            RunButton scrpt = runbt.GetComponent<RunButton>();
+            RunButton runButton = GameObject.Find("runButton").GetComponent<RunButton>();
 
-            if (scrpt != null)
+            if (runButton != null)
             {
-                if (scrpt.running)
+                if (runButton.running)
                 {
 
                     if (aud.volume < 1)
