@@ -14,12 +14,12 @@ public class RunButton : MonoBehaviour
 
     [SerializeField] float timeBeforeReset;
 
-    private spawnRouter spwnrtr;
+    private spawnRouter spawnRouterScript;
 
     public void setSpawnedObject(GameObject x)
     {
         spawnScript = x.GetComponent<spawn>();
-        spwnrtr = x.GetComponent<spawnRouter>();
+        spawnRouterScript = x.GetComponent<spawnRouter>();
     }
 
     /// <summary>
@@ -34,10 +34,11 @@ public class RunButton : MonoBehaviour
             message.SetActive(true);
             message.GetComponent<AnimateText>().startAnimation();
 
-            // setSpawnedObject must have been called first, or spawnScript and spwnrtr are null.
+            // setSpawnedObject must have been called first, or spawnScript and spawnRouterScript are
+            // null.
             spawnScript.activate();
 
-            spwnrtr.canMove = false;
+            spawnRouterScript.canMove = false;
             Invoke("reset", timeBeforeReset);
         }
         
@@ -57,7 +58,7 @@ public class RunButton : MonoBehaviour
 
         scoreDisplay.text = "Score is " + setPer;
 
-        spwnrtr.canMove = true;
+        spawnRouterScript.canMove = true;
 
 
     }

@@ -48,25 +48,25 @@ public class WifiParticlePool : MonoBehaviour
             // The inactive array works as a stack: the top slot is taken and then cleared.
             numInactive--;
 
-            GameObject giveTwitch = inactiveParticles[numInactive];
+            GameObject particleObject = inactiveParticles[numInactive];
             
-            WiFiParticle wifiParticle = giveTwitch.GetComponent<WiFiParticle>();
+            WiFiParticle wifiParticle = particleObject.GetComponent<WiFiParticle>();
             // Reset brings back full strength and collision ignoring before the object is turned
             // on.
             wifiParticle.Reset();
             
-            giveTwitch.SetActive(true);
+            particleObject.SetActive(true);
 
             inactiveParticles[numInactive] = null;
 
-            activeParticles[numActive] = giveTwitch;
+            activeParticles[numActive] = particleObject;
             // The index lets DestroyParticle find this slot directly.
             wifiParticle.particlePoolIndex = numActive;
             wifiParticle.particlePool = this;
             wifiParticle.SetInitialStrength(strength);
             numActive++;
 
-            return giveTwitch;
+            return particleObject;
 
         }
 

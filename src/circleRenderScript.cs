@@ -4,7 +4,7 @@ using UnityEngine;
 [RequireComponent(typeof(CircleCollider2D))]
 public class circleRenderScript : MonoBehaviour
 {
-    LineRenderer x;
+    LineRenderer lineRenderer;
 
     [SerializeField] private float radius = 3.5f;
 
@@ -16,10 +16,10 @@ public class circleRenderScript : MonoBehaviour
     void Start()
     {
 
-        x = GetComponent<LineRenderer>();
-        x.startWidth = 0.1f;
+        lineRenderer = GetComponent<LineRenderer>();
+        lineRenderer.startWidth = 0.1f;
         // One extra point closes the loop, since point 60 lands on the same angle as point 0.
-        x.positionCount = pointNum + 1;
+        lineRenderer.positionCount = pointNum + 1;
 
         col = GetComponent<CircleCollider2D>();
         col.radius = radius;
@@ -37,7 +37,7 @@ public class circleRenderScript : MonoBehaviour
             // Points are in world space, fixed to where the object was at Start.
             point.x = Mathf.Sin(Mathf.Deg2Rad * initAngle) * (radius) + transform.position.x;
             point.y = Mathf.Cos(Mathf.Deg2Rad * initAngle) * (radius) + transform.position.y;
-            x.SetPosition(i, point);
+            lineRenderer.SetPosition(i, point);
 
         }
 

@@ -62,7 +62,7 @@ public class dragDropScript : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             // then removes the icon, so only one router is placed.
             GameObject g = Instantiate(rout, new Vector3(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y, 0), Quaternion.identity);
             rnbtn.setSpawnedObject(g);
-            g.GetComponent<spawnRouter>().x = this;
+            g.GetComponent<spawnRouter>().routerIcon = this;
 
             Destroy(this.gameObject);
         }

@@ -4,7 +4,7 @@ public class spawnRouter : MonoBehaviour
 {
     private bool validPlacement = false;
     private bool dragged = false;
-    public dragDropScript x;
+    public dragDropScript routerIcon;
     public bool canMove = true;
 
     /// <summary>
