@@ -107,9 +107,9 @@ public class LevelHandler : MonoBehaviour
     }
 
 
-    public void setEditMode (bool x)
+    public void setEditMode (bool inEditMode)
     {
-        editMode = x;
+        editMode = inEditMode;
     }
 
     public bool getEditMode ()

@@ -16,10 +16,10 @@ public class RunButton : MonoBehaviour
 
     private spawnRouter spawnRouterScript;
 
-    public void setSpawnedObject(GameObject x)
+    public void setSpawnedObject(GameObject spawnedObject)
     {
-        spawnScript = x.GetComponent<spawn>();
-        spawnRouterScript = x.GetComponent<spawnRouter>();
+        spawnScript = spawnedObject.GetComponent<spawn>();
+        spawnRouterScript = spawnedObject.GetComponent<spawnRouter>();
     }
 
     /// <summary>
