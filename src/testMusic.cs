@@ -28,9 +28,10 @@ public class testMusic : MonoBehaviour
 
         // Fades in at 2 per second while a run is in progress and fades out otherwise, clamped to
         // the range 0 to 1.
-        if (GameObject.Find("runButton") != null)
+        GameObject runButtonObject = GameObject.Find("runButton");
+        if (runButtonObject != null)
         {
-            RunButton runButton = GameObject.Find("runButton").GetComponent<RunButton>();
+            RunButton runButton = runButtonObject.GetComponent<RunButton>();
 
             if (runButton != null)
             {
